@@ -282,7 +282,7 @@ public partial class admin_Coupon_AddShopCoupon : conn
         string str = "0";
         if (strUid == "0")
         {
-            DataTable dtbnow = BLshopCoupon.getDtb("GetOrderIdTn", "order by Cid desc", " top 1 Cid");
+            DataTable dtbnow = BLshopCoupon.getDtb("GetOrderIdTn", "order by Cid desc limit 1", "Cid");
             if (dtbnow != null && dtbnow.Rows.Count > 0)
             {
                 str = dtbnow.Rows[0][0].ToString();
@@ -344,7 +344,7 @@ public partial class admin_Coupon_AddShopCoupon : conn
 
         BtnArchive.Enabled = true;
         BtnArchive.Text = "存 档";
-        clsJavaScript.ShowAndRedirect("操作优惠券成功!", "addShopCoupon.aspx?up=" + strUid);
+        clsJavaScript.ShowAndRedirect("操作优惠券成功!", "AddShopCoupon.aspx?up=" + strUid);
 
     }
     protected void BtnLeave_Click(object sender, EventArgs e)

@@ -1,0 +1,3 @@
+<%@ Control Language="C#" ClassName="CurrImage" %>
+<script runat="server">public string Title { get; set; }</script>
+<h3><%= Title %></h3>
