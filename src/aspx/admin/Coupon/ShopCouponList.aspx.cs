@@ -219,7 +219,26 @@ public partial class admin_Coupon_ShopCouponList : conn
     protected void BtnDelete_Click(object sender, EventArgs e)
     {
         bool em = cloose();
-       
+        if (!em)
+        {
+            return;
+        }
+        string strIn = "";
+        for (int i = 0; i < DataGrid1.Items.Count; i++)
+        {
+            CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
+            if (idDel.Checked)
+            {
+                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("UId");
+                strIn += Uid.Text + ",";
+            }
+        }
+        strIn = " in (" + strIn.Substring(0, strIn.Length - 1) + ")";
+
+        BLdetailCoupon.Delete(" WHERE CpId" + strIn);
+        BLCouponType.Delete(" WHERE CpId" + strIn);
+        BLshopCoupon.Delete(" WHERE Cid" + strIn);
+        seach_Click(sender, e);
     }
     protected string UId
     {//选中某个
