@@ -13,7 +13,7 @@ mysql -e "CREATE DATABASE IF NOT EXISTS mttShop CHARACTER SET utf8mb4;
 mysql mttShop < src/db/mttShop.sql
 
 pkill -f fastcgi-mono-server4 || true
-[ -f run/nginx.pid ] && kill "$(cat run/nginx.pid)" 2>/dev/null || true
+pkill -f "nginx -c .*/run/nginx.conf" || true
 sleep 1
 nohup fastcgi-mono-server4 "/applications=/:$root" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
 cat > run/nginx.conf <<CONF

@@ -83,12 +83,12 @@ namespace SengGuipin
         static string strConn = ConfigurationManager.ConnectionStrings["conn"].ConnectionString;
 
         /// <summary>执行 SQL（可以是多条语句）</summary>
-        public static int SQLNotReturn(string sql)
+        public static void SQLNotReturn(string sql)
         {
             using (MySqlConnection cn = new MySqlConnection(strConn))
             {
                 cn.Open();
-                return new MySqlCommand(sql, cn).ExecuteNonQuery();
+                new MySqlCommand(sql, cn).ExecuteNonQuery();
             }
         }
 
