@@ -19,7 +19,8 @@ public class AddShopCouponTests
     {
         var page = new Site("AddShopCoupon.aspx");
         int rows = Rows(page);
-        Assert.Equal(rows + 1, Rows(page.Post("butMianZ", "多一行")));
+        Assert.Equal(rows + 1, Rows(page.Post("reachInt", "100", "butMianZ", "多一行")));
+        Assert.Contains("value=\"100\" name=\"reachInt\"", page.Html);
         Assert.Equal(rows, Rows(page.Post("butMianZ2", "少一行")));
     }
 
@@ -46,6 +47,11 @@ public class AddShopCouponTests
         page = new Site("AddShopCoupon.aspx").Post("txtCouponName", "x", "DropCouponType", "1", "txtCountInt", "10001", "txtbuyInt", "1", "txtEndTime", "1", "BtnArchive", "存 档");
         Assert.Contains("alert('优惠券面值不能为空！')", page.Html);
         Assert.Contains("alert('一次性发行的总张数不要超过1万')", page.Html);
+        foreach (string end in new[] { "明年", "-1" })
+        {
+            page = new Site("AddShopCoupon.aspx").Post("txtCouponName", "x", "reachInt", "1", "reduceInt", "1", "txtCountInt", "1", "txtbuyInt", "1", "txtEndTime", end, "BtnArchive", "存 档");
+            Assert.Contains("alert('有效时间输入错误')", page.Html);
+        }
         Assert.Equal(before, Site.Sql("SELECT COUNT(*) FROM shopCoupon"));
     }
 
@@ -77,6 +83,9 @@ public class AddShopCouponTests
         Assert.Contains("修改优惠券信息", page.Html);
         Assert.Contains($"value=\"{name}\"", page.Html);
         Assert.Contains("value=\"100\" name=\"reachInt\"", page.Html);
+        Assert.Equal(2, Rows(page.Post("reachInt", "300", "reduceInt", "40", "butMianZ", "多一行")));
+        Assert.Contains("value=\"300\" name=\"reachInt\"", page.Html);
+        Assert.Equal(1, Rows(page.Post("reachInt", "300", "reduceInt", "40", "reachInt", "", "reduceInt", "", "butMianZ2", "少一行")));
         page.Post("txtCouponName", name + "新", "DropCouponType", "0", "reachInt", "300", "reduceInt", "40", "txtCountInt", "2",
             "txtbuyInt", "5", "txtEndTime", "1", "BtnArchive", "存 档");
         Assert.Contains($"location.href='AddShopCoupon.aspx?up={cid}'", page.Html);

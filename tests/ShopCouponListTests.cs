@@ -54,6 +54,7 @@ public class ShopCouponListTests
         string n = Site.Name("编");
         string cid = Site.Coupon(n, 1, "1");
         var page = Search(n);
+        Assert.Contains("alert('请选择需要操作的项！')", page.Post("BtnEdit", "修 改").Html);
         page.Post("__EVENTTARGET", page.Link("选择"));
         Assert.Contains("CouponListSelect=0", string.Join(";", page.Response.Headers.GetValues("Set-Cookie")));
         Assert.EndsWith("/AddShopCoupon.aspx?up=" + cid, page.Post("BtnEdit", "修 改").Location);

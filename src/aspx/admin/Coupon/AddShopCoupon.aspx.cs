@@ -203,6 +203,13 @@ public partial class admin_Coupon_AddShopCoupon : conn
                 }
             }
         }
+        if (time == new DateTime())
+        {
+            clsJavaScript.Show("有效时间输入错误");
+            BtnArchive.Enabled = true;
+            BtnArchive.Text = "存 档";
+            return;
+        }
         entlev.EndTime = time;
         entlev.isShow = chkIsShow.Checked;
         entlev.beizhu = clsCommon.FilterHTML(txtbeizhu.Text);
@@ -375,12 +382,12 @@ public partial class admin_Coupon_AddShopCoupon : conn
         {
             for (int i = 1; i <= Num; i++)
             {
-                LitCouponType.Text += "<div>&nbsp;满<input type=\"text\" name=\"reachInt\" id=\"reachInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" />送<input type=\"text\" name=\"reduceInt\" id=\"reduceInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" /></div>";
+                LitCouponType.Text += "<div>&nbsp;满<input type=\"text\" value=\"" + strForm(strreachInt, i) + "\" name=\"reachInt\" id=\"reachInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" />送<input type=\"text\" value=\"" + strForm(strreduceInt, i) + "\" name=\"reduceInt\" id=\"reduceInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" /></div>";
             }
         }
         else
         {
-            if (DropCouponType.SelectedValue == "0")
+            if (DropCouponType.SelectedValue == "0" && !IsPostBack)
             {
 
                 DataTable dtbnow = BLCouponType.getDtb("upTn", " WHERE Cpid=" + strUid, "reachInt,reduceInt");
@@ -401,11 +408,16 @@ public partial class admin_Coupon_AddShopCoupon : conn
             {
                 for (int i = 1; i <= Num; i++)
                 {
-                    LitCouponType.Text += "<div>&nbsp;满<input type=\"text\" name=\"reachInt\" id=\"reachInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" />送<input type=\"text\" name=\"reduceInt\" id=\"reduceInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" /></div>";
+                    LitCouponType.Text += "<div>&nbsp;满<input type=\"text\" value=\"" + strForm(strreachInt, i) + "\" name=\"reachInt\" id=\"reachInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" />送<input type=\"text\" value=\"" + strForm(strreduceInt, i) + "\" name=\"reduceInt\" id=\"reduceInt_" + i + "\" style=\"width:60px;\" onkeyup=\"onlyNumAndD(this)\" /></div>";
                 }
             }
 
         }
+    }
+    protected string strForm(string str, int i)
+    {//第 i 行已输入的值
+        string[] arr = (str + "").Split(',');
+        return i <= arr.Length ? Server.HtmlEncode(arr[i - 1]) : "";
     }
     protected void showMianZ()
     {

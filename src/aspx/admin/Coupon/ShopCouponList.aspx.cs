@@ -164,6 +164,11 @@ public partial class admin_Coupon_ShopCouponList : conn
     }
     protected void BtnEdit_Click(object sender, EventArgs e)
     {
+        if (DataGrid1.SelectedItem == null)
+        {
+            clsJavaScript.Show("请选择需要操作的项！");
+            return;
+        }
         Response.Redirect("AddShopCoupon.aspx?up=" + UId);
     }
     protected void BtnNoShow_Click(object sender, EventArgs e)
