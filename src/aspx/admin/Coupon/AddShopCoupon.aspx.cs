@@ -50,11 +50,11 @@ public partial class admin_Coupon_AddShopCoupon : conn
     }
     protected bool blYanz()
     {
-        bool True = true;
+        bool blPass = true;
         if (txtCouponName.Text.Trim() == "")
         {
             clsJavaScript.Show("优惠券名称不能为空！");
-            True = false;
+            blPass = false;
         }
 
         if (DropCouponType.SelectedValue == "0")
@@ -64,7 +64,7 @@ public partial class admin_Coupon_AddShopCoupon : conn
                 if (strvalue == "")
                 {
                     clsJavaScript.Show("满多少输入框不能为空!");
-                    True = false;
+                    blPass = false;
                 }
             }
             foreach (string strvalue in strreduceInt.Split(','))
@@ -72,53 +72,51 @@ public partial class admin_Coupon_AddShopCoupon : conn
                 if (strvalue == "")
                 {
                     clsJavaScript.Show("送多少输入框不能为空!");
-                    True = false;
+                    blPass = false;
                 }
             }
         }
         else if (txtFaceValue.Text == "")
         {
             clsJavaScript.Show("优惠券面值不能为空！");
-            True = false;
+            blPass = false;
         }
 
         if (txtCountInt.Text == "")
         {
             clsJavaScript.Show("发行总张数不能为空！");
-            True = false;
+            blPass = false;
         }
         else if (Convert.ToInt32(txtCountInt.Text) > 10000)
         {
             clsJavaScript.Show("一次性发行的总张数不要超过1万");
-            True = false;
+            blPass = false;
         }
         if (txtbuyInt.Text == "")
         {
             clsJavaScript.Show("兑换所需要的积分数不能为空！");
-            True = false;
+            blPass = false;
         }
         if (txtEndTime.Text.Trim() == "")
         {
             clsJavaScript.Show("有效时间不能为空！");
-            True = false;
+            blPass = false;
         }
 
-        return True;
+        return blPass;
     }
     protected string strreachInt
     {
         get
         {
-            string str = Request.Form["reachInt"];
-            return str;
+            return Request.Form["reachInt"];
         }
     }
     protected string strreduceInt
     {
         get
         {
-            string str = Request.Form["reduceInt"];
-            return str;
+            return Request.Form["reduceInt"];
         }
     }
     protected void showList()
@@ -249,13 +247,13 @@ public partial class admin_Coupon_AddShopCoupon : conn
         entlev.BeganNum = strBeg;
         entlev.EndNum = strEnd;
 
-        string[] time2 = clsCommon.strDate().Split('-');
+        string[] today = clsCommon.strDate().Split('-');
 
         bool blfor = true;//如果出现重复的优惠券，重新生成
         while (blfor)
         {
             chars = conn.strRand(6);
-            noprefix = time2[0] + chars + time2[1] + time2[2];
+            noprefix = today[0] + chars + today[1] + today[2];
             string strwhere = " WHERE Noprefix='" + noprefix + "'";
             DataTable dtb = BLshopCoupon.getDtb("tiejt", strwhere, "Cid");
             if (dtb == null)
@@ -271,7 +269,7 @@ public partial class admin_Coupon_AddShopCoupon : conn
         }
 
         entlev.Noprefix = noprefix;
-        entlev.upTime = System.DateTime.Now;
+        entlev.upTime = DateTime.Now;
         entlev.CouponType = Convert.ToInt32(DropCouponType.SelectedValue);
         if (DropCouponType.SelectedValue != "0")
         {
