@@ -22,8 +22,7 @@ public partial class admin_Coupon_ShopCouponList : conn
         {
             hy_add.NavigateUrl = "AddShopCoupon.aspx";
             hy_list.NavigateUrl = "ShopCouponList.aspx";
-            string strWhere = "";
-            ShowList(strWhere);
+            ShowList("");
 
             clsJavaScript.ShowConfirm(BtnDelete, "确认删除！\\n删除后数据将不可恢复");
         }
@@ -131,8 +130,7 @@ public partial class admin_Coupon_ShopCouponList : conn
 
     protected void BtnAll_Click(object sender, EventArgs e)//全选
     {
-        int i = 0;
-        for (i = 0; i < DataGrid1.Items.Count; i++)
+        for (int i = 0; i < DataGrid1.Items.Count; i++)
         {
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             idDel.Checked = true;
@@ -142,8 +140,7 @@ public partial class admin_Coupon_ShopCouponList : conn
     protected void btnInverse_Click(object sender, EventArgs e) //反选
 
     {
-        int i = 0;
-        for (i = 0; i < DataGrid1.Items.Count; i++)
+        for (int i = 0; i < DataGrid1.Items.Count; i++)
         {
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             if (idDel.Checked)
@@ -173,8 +170,7 @@ public partial class admin_Coupon_ShopCouponList : conn
     }
     protected void BtnNoShow_Click(object sender, EventArgs e)
     {
-        bool ee = cloose();
-        if (!ee)
+        if (!blChoose())
         {
             return;
         }
@@ -184,7 +180,7 @@ public partial class admin_Coupon_ShopCouponList : conn
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             if (idDel.Checked)
             {
-                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("UId");
+                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("Uid");
                 strWhere += Uid.Text + ",";
             }
         }
@@ -198,8 +194,7 @@ public partial class admin_Coupon_ShopCouponList : conn
     }
     protected void BtnIsShow_Click(object sender, EventArgs e)
     {
-        bool ee = cloose();
-        if (!ee)
+        if (!blChoose())
         {
             return;
         }
@@ -209,7 +204,7 @@ public partial class admin_Coupon_ShopCouponList : conn
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             if (idDel.Checked)
             {
-                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("UId");
+                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("Uid");
                 strWhere += Uid.Text + ",";
             }
         }
@@ -223,8 +218,7 @@ public partial class admin_Coupon_ShopCouponList : conn
     }
     protected void BtnDelete_Click(object sender, EventArgs e)
     {
-        bool em = cloose();
-        if (!em)
+        if (!blChoose())
         {
             return;
         }
@@ -234,7 +228,7 @@ public partial class admin_Coupon_ShopCouponList : conn
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             if (idDel.Checked)
             {
-                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("UId");
+                Literal Uid = (Literal)DataGrid1.Items[i].FindControl("Uid");
                 strIn += Uid.Text + ",";
             }
         }
@@ -257,23 +251,22 @@ public partial class admin_Coupon_ShopCouponList : conn
     {
         cookie.AddCkeSession("CouponListSelect", DataGrid1.SelectedIndex.ToString());
     }
-    protected bool cloose()//判断是否有选中
+    protected bool blChoose()//判断是否有选中
     {
-        bool True = false;
-        int i = 0;
-        for (i = 0; i < DataGrid1.Items.Count; i++)
+        bool blChecked = false;
+        for (int i = 0; i < DataGrid1.Items.Count; i++)
         {
             CheckBox idDel = (CheckBox)DataGrid1.Items[i].FindControl("ChkSelect");
             if (idDel.Checked)
             {
-                True = true;
+                blChecked = true;
             }
 
         }
-        if (!True)
+        if (!blChecked)
         {
             clsJavaScript.Show("请选择需要操作的项！");
         }
-        return True;
+        return blChecked;
     }
 }
